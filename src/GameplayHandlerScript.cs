@@ -78,6 +78,7 @@ public class GameplayHandlerScript : MonoBehaviour
 		image2.GetComponent<Animator>().enabled=true;
 		images1.GetComponent<Animator>().enabled=true;
 		tyre.GetComponent<AudioSource>().enabled=false;
+		rotationScript.rotateWheel =true;
 		count.SetActive(true);
 		MainMenu.SetActive(false);
 		playerFake.SetActive(false);
