@@ -132,7 +132,6 @@ public static class Example
 		return text;
 	}
 
-	/// <summary>Plays one typed move.</summary>
 	public static void Move(string line)
 	{
 		var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("").ToArray();
@@ -168,11 +167,10 @@ public static class Example
 		}
 		catch (FormatException)
 		{
-			Console.WriteLine("moves: pref KEY VALUE, load, play, run SECONDS, down, up, coin 1|2, fire, road, spark, finish, fail, next, restart, back (MainMenu: pref, load, run)");
+			Console.WriteLine("moves: pref KEY VALUE, load, play, run SECONDS, down, up, coin 1|2, fire, road, spark, finish, fail, next, restart, back");
 		}
 	}
 
-	/// <summary>What the screen would show.</summary>
 	public static string Status()
 	{
 		if (Application.loadedLevel == 0)

@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject;
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 	}
 
@@ -84,7 +83,7 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get => parentTransform;
-			set { parentTransform?.children.Remove(this); parentTransform = value; value?.children.Add(this); }
+			set { parentTransform = value; value.children.Add(this); }
 		}
 
 		public Transform GetChild(int index) => children[index];
@@ -131,7 +130,6 @@ namespace UnityEngine
 		public static void AddScene(string name, Action build) => scenes.Add((name, build));
 		internal static int Index(string name) => scenes.FindIndex(s => s.name == name);
 
-		/// <summary>Destroys the objects of the scene before, builds this one, then enables its behaviours.</summary>
 		public static void Load(int index)
 		{
 			objects.Clear();
@@ -182,7 +180,6 @@ namespace UnityEngine
 				Enable(child.gameObject);
 		}
 
-		/// <summary>Runs a coroutine to its next yield and has it go on at the first later frame at or past its wait.</summary>
 		internal static void Step(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!routine.MoveNext())
@@ -191,7 +188,6 @@ namespace UnityEngine
 			waiting.Add((owner, routine, frame + Math.Max(1, (int)Math.Ceiling(seconds / Time.deltaTime - 0.001))));
 		}
 
-		/// <summary>Calls a message by name, public or not, as the engine does; nothing when the behaviour has none.</summary>
 		internal static object Send(MonoBehaviour behaviour, string methodName, object value = null)
 		{
 			var method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -277,14 +273,12 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public bool isPlaying;
 		public void Play() => PlayOneShot(null, 1);
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (!enabled)
 				return;
-			isPlaying = true;
 			Console.WriteLine("sound: " + gameObject.name);
 		}
 	}
@@ -329,7 +323,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	/// <summary>A load takes effect at the end of the next frame.</summary>
 	public static class SceneManager
 	{
 		public static void LoadSceneAsync(int sceneBuildIndex) => Engine.pending = sceneBuildIndex;
