@@ -31,15 +31,15 @@ public class PlayerControlMove : MonoBehaviour {
 	
 	}
 
-	void OnTriggerEnter(Collider othr)
+	void OnTriggerEnter(Collider other)
 	{
 		
-		if (othr.gameObject.tag == "Coin") {
+		if (other.gameObject.tag == "Coin") {
 			if(PlayerPrefs.GetInt("Sound",2)==2)
 			{
-			othr.GetComponent<AudioSource> ().PlayOneShot (coin, 0.5f);
+			other.GetComponent<AudioSource> ().PlayOneShot (coin, 0.5f);
 		}
-			othr.GetComponent<MeshRenderer>().enabled = false;
+			other.GetComponent<MeshRenderer>().enabled = false;
 			// Cash is saved on every coin, so it persists even after a fail. Only the coin's
 			// renderer is hidden.
 			cash++;
@@ -47,7 +47,7 @@ public class PlayerControlMove : MonoBehaviour {
 			PlayerPrefs.SetInt ("UserCash",cash);
 		}
 
-		if (othr.gameObject.tag == "Fire") {
+		if (other.gameObject.tag == "Fire") {
 
 			// While inside a Fire trigger, the turn controller replaces road; leaving the trigger
 			// restores it.
@@ -56,9 +56,9 @@ public class PlayerControlMove : MonoBehaviour {
 		}
 	}
 
-	void OnTriggerExit(Collider othr){
+	void OnTriggerExit(Collider other){
 		
-		if (othr.gameObject.tag == "Fire") {
+		if (other.gameObject.tag == "Fire") {
 
 			GetComponent<Animator> ().runtimeAnimatorController = road;
 
