@@ -109,8 +109,8 @@ public class GameplayHandlerScript : MonoBehaviour
 		foreach (GameObject item in Cars) {
 			item.SetActive(false);
 		}
-		foreach (GameObject bux in CarsFake) {
-			bux.SetActive(false);
+		foreach (GameObject fakeCar in CarsFake) {
+			fakeCar.SetActive(false);
 		}
 		// SelectedBus is 1-based, so Cars and CarsFake must list cars in the same order, with at
 		// least that many entries.
@@ -120,8 +120,8 @@ public class GameplayHandlerScript : MonoBehaviour
 		// With sound off, the click sources are disabled outright, not just left silent.
 		if(PlayerPrefs.GetInt("Sound",2)==1)
 		{
-			foreach (var VARIABLE in clicklSound) {
-				VARIABLE.enabled=false;
+			foreach (var source in clicklSound) {
+				source.enabled=false;
 			}
 		}
 		// Only a completed level carries its score into the next one; after a fail or a first
