@@ -143,7 +143,7 @@ public class GameplayHandlerScript : MonoBehaviour
 		// exclusive).
 		if (10 < PlayerPrefs.GetInt ("Levels", 1)) 
 		{
-			currentLevel = (UnityEngine.Random.Range(1, 11));
+			currentLevel = UnityEngine.Random.Range(1, 11);
             
 			// A repeat of the previous pick is bumped by one, and a bump to 10 is sent to 7.
 			// Example: previous 9, roll 9, gives 10, then 7.
@@ -171,8 +171,8 @@ public class GameplayHandlerScript : MonoBehaviour
 		}
 
 		// Each level's first child marks the start and its second child marks the end.
-		StartPoint    = Levels[currentLevel - 1].transform.GetChild(0).transform;
-		EndPoint      = Levels[currentLevel - 1].transform.GetChild(1).transform;
+		StartPoint    = Levels[currentLevel - 1].transform.GetChild(0);
+		EndPoint      = Levels[currentLevel - 1].transform.GetChild(1);
 		// This is straight-line distance, truncated to int, and it is the divisor for the progress
 		// bar.
 		totalDistance = (int)(Vector3.Distance (StartPoint.position, EndPoint.position));
